@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace BingModel
+{
+    public class BList
+    {
+        public List<BImg> Images { get; set; }
+    }
+}
