@@ -470,17 +470,12 @@ namespace Windows.UI.Xaml.Controls.Primitives
 
 namespace Windows.UI.Xaml.Documents
 {
-    public class TextElement : DependencyObject
-    {
-    }
-
-    public class Inline : TextElement
+    public class Inline : DependencyObject
     {
     }
 
     public sealed class Run : Inline
     {
-        public string Text { get; set; }
     }
 }
 

@@ -164,18 +164,16 @@ namespace Windows.UI.Xaml.Data
 
         internal void Update()
         {
-            object found = null;
-            var newSource = this.self ? this.target
-                : this.elementName != null ? (this.scope.TryGetValue(this.elementName, out found) ? found : null)
-                : this.target.DataContext;
+            var newSource = this.self ? this.target : this.elementName != null ? this.scope.GetValueOrDefault(this.elementName) : this.target.DataContext;
+            var info = this.path == "" || newSource == null ? null : newSource.GetType().GetProperty(this.path);
             this.Listen(newSource);
             if (this.path == "")
             {
                 this.SetTarget(newSource);
             }
-            else if (newSource != null && newSource.GetType().GetProperty(this.path) != null)
+            else if (info != null)
             {
-                this.SetTarget(newSource.GetType().GetProperty(this.path).GetValue(newSource));
+                this.SetTarget(info.GetValue(newSource));
             }
         }
 

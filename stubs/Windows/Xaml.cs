@@ -2,7 +2,6 @@
 // Loaded and Unloaded, Application and Window. No rendering and no layout: ActualWidth and ActualHeight stay 0.
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Windows.ApplicationModel.Activation;
@@ -222,12 +221,7 @@ namespace Windows.UI.Xaml
 
         public object FindName(string name)
         {
-            object found = null;
-            if (this.NameScope != null)
-            {
-                this.NameScope.TryGetValue(name, out found);
-            }
-            return found;
+            return this.NameScope == null ? null : this.NameScope.GetValueOrDefault(name);
         }
 
         internal virtual IEnumerable<UIElement> Kids
