@@ -195,8 +195,8 @@ namespace VALLEMEX
                 var d = await msgbox.ShowAsync();
                 var msgboxUIcommand = d as UICommand;
                 // Matching by label ties this check to the text given to the first command;
-                // dismissing with the back key may yield no command.
-                if (msgboxUIcommand.Label == "确定")
+                // dismissing with the back key yields no command.
+                if (msgboxUIcommand != null && msgboxUIcommand.Label == "确定")
                 {
                     Windows.System.Launcher.LaunchUriAsync(new Uri(@"ms-windows-store:reviewapp?appid=" + Windows.ApplicationModel.Store.CurrentApp.AppId));
                     App.MarketIsShow = true;

@@ -134,7 +134,9 @@ namespace Windows.UI.Core
                 }
                 catch (Exception e)
                 {
+                    // An unhandled exception crashes the app, as on the phone.
                     Console.Error.WriteLine(e);
+                    return;
                 }
             }
         }
@@ -225,10 +227,17 @@ namespace Windows.Phone.UI.Input
         public static event EventHandler<BackPressedEventArgs> BackPressed;
 
         /// <summary>
-        /// The phone's back key: when no handler takes it, the app closes.
+        /// The phone's back key: it dismisses an open dialog with no command; else, when no handler takes it, the app closes.
         /// </summary>
         internal static void Press()
         {
+            var dialog = Window.Current.Dialog;
+            if (dialog != null)
+            {
+                Window.Current.Dialog = null;
+                dialog.Answer.SetResult(null);
+                return;
+            }
             var args = new BackPressedEventArgs();
             if (BackPressed != null)
             {

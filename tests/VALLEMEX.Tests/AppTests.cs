@@ -169,7 +169,15 @@ namespace VALLEMEX.Tests
                     if (start % 3 == 0)
                     {
                         phone.Until("MessageDialog");
-                        phone.Host.Choose("取消");
+                        if (start == 3)
+                        {
+                            phone.Host.Choose("取消");
+                        }
+                        else
+                        {
+                            phone.Host.Back();
+                            Assert.DoesNotContain(phone.Host.Screen(), l => l.Contains("MessageDialog"));
+                        }
                     }
                     phone.Host.Close();
                 }

@@ -106,15 +106,15 @@ namespace VALLEMEX.Util
             try
             {
                 byte[] image = null;
-                var httpclient = new HttpClient();
+                using var httpclient = new HttpClient();
 
-                var responseMessage = await httpclient.GetAsync(url);
+                using var responseMessage = await httpclient.GetAsync(url);
                 // A 302 is followed by hand using the Location header.
                 if (responseMessage.StatusCode == System.Net.HttpStatusCode.Found)//302
                 {
 
                     var s = RandomAccessStreamReference.CreateFromUri(responseMessage.Headers.Location);
-                    var res = await s.OpenReadAsync();
+                    using var res = await s.OpenReadAsync();
                     image = RandomAccessStreamToBytes(res);
                 }
                 else if (responseMessage.StatusCode == System.Net.HttpStatusCode.OK)//200
@@ -299,7 +299,7 @@ namespace VALLEMEX.Util
 
             try
             {
-                var httpclient = new HttpClient();
+                using var httpclient = new HttpClient();
 
                 return await httpclient.GetStringAsync(new Uri(uri));
             }
