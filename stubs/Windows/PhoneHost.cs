@@ -128,8 +128,7 @@ namespace Windows.Phone
             this.Invoke(() =>
             {
                 var dialog = Window.Current.Dialog;
-                Window.Current.Dialog = null;
-                dialog.Answer.SetResult(dialog.Commands.First(c => c.Label == label));
+                dialog.Close(dialog.Commands.First(c => c.Label == label));
             });
         }
 

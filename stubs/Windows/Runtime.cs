@@ -234,8 +234,7 @@ namespace Windows.Phone.UI.Input
             var dialog = Window.Current.Dialog;
             if (dialog != null)
             {
-                Window.Current.Dialog = null;
-                dialog.Answer.SetResult(null);
+                dialog.Close(null);
                 return;
             }
             var args = new BackPressedEventArgs();
@@ -290,6 +289,12 @@ namespace Windows.UI.Popups
         {
             Window.Current.Dialog = this;
             return this.Answer.Task;
+        }
+
+        internal void Close(IUICommand command)
+        {
+            Window.Current.Dialog = null;
+            this.Answer.SetResult(command);
         }
     }
 }
