@@ -27,8 +27,8 @@ namespace VALLEMEX
             var item = this.fv.SelectedItem as PluginImage;
             if (item != null)
             {
-                bool isflag = await CommonHelper.SavaImage(item.Url.ToString());
-                CommonHelper.ShowMsg(isflag ? "图片保存成功！" : "图片保存失败！", 3);
+                bool isSaved = await CommonHelper.SaveImage(item.Url.ToString());
+                CommonHelper.ShowMsg(isSaved ? "图片保存成功！" : "图片保存失败！", 3);
             }
         }
     }

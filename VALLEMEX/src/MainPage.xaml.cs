@@ -75,7 +75,7 @@ namespace VALLEMEX
             // No saved state means a fresh visit, so images are fetched instead of restored.
             if (e.PageState == null)
             {
-                await this.DefaultViewModel.LoadAync();
+                await this.DefaultViewModel.LoadAsync();
             }
             else
             {
@@ -131,14 +131,14 @@ namespace VALLEMEX
             var item = this.fv.SelectedItem as BingModel.BImg;
             if (item != null)
             {
-                bool isflag = await CommonHelper.SavaImage(item.Url);
+                bool isSaved = await CommonHelper.SaveImage(item.Url);
                 // Reports the result on the UI thread; the dialog text is chosen from the save
                 // outcome.
                 Dispatcher.RunAsync(Windows.UI.Core.CoreDispatcherPriority.Normal, () =>
                 {
                     try
                     {
-                        if (isflag)
+                        if (isSaved)
                         {
                             CommonHelper.ShowMsg("图片保存成功！", 3);
                         }
@@ -177,7 +177,7 @@ namespace VALLEMEX
 
         private async void Refresh_Click(object sender, RoutedEventArgs e)
         {
-            await DefaultViewModel.LoadAync();
+            await DefaultViewModel.LoadAsync();
         }
 
         private async Task ShowMarkMsg()

@@ -23,7 +23,7 @@ namespace VALLEMEX.Tests
         }
 
         [Fact]
-        public void HidMsgClosesThePopupOnceCollapsed()
+        public void HideMsgClosesThePopupOnceCollapsed()
         {
             using (var phone = new Phone())
             {
@@ -32,7 +32,7 @@ namespace VALLEMEX.Tests
                 {
                     var msg = new MsgControl();
                     var opened = new Popup { Child = msg, IsOpen = true };
-                    msg.HidMsg(opened);
+                    msg.HideMsg(opened);
                     Assert.True(opened.IsOpen);
                     return opened;
                 });

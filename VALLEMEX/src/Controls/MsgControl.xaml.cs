@@ -18,7 +18,7 @@ namespace VALLEMEX.Controls
         /// Collapses the message vertically over 300 ms from full height to zero, then closes the
         /// popup.
         /// </summary>
-        public void HidMsg(Popup popup)
+        public void HideMsg(Popup popup)
         {
             Storyboard sb1 = new Storyboard();
             DoubleAnimation doubleAnimation = new DoubleAnimation

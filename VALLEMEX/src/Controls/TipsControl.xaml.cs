@@ -26,9 +26,7 @@ namespace VALLEMEX.Controls
         /// </summary>
         public async System.Threading.Tasks.Task HideAsync()
         {
-            // The variable name says down, but the animation used moves right.
-            var bounceOutDownAnimation = new BounceOutRightAnimation();
-            await this.grid.AnimateAsync(bounceOutDownAnimation);
+            await this.grid.AnimateAsync(new BounceOutRightAnimation());
         }
     }
 }

@@ -43,10 +43,10 @@ namespace VALLEMEX.Util
                     popup.Child = tips;
                     // The delay starts when the popup opens, not when ShowMsg is called; the
                     // control's hide step is awaited before closing.
-                    popup.Opened += async (_, __) =>
+                    popup.Opened += async (sender, args) =>
                     {
                         await Task.Delay(TimeSpan.FromSeconds(second));
-                        var p2 = _ as Windows.UI.Xaml.Controls.Primitives.Popup;
+                        var p2 = sender as Windows.UI.Xaml.Controls.Primitives.Popup;
                         if (p2 == null) return;
                         var t = p2.Child as TipsControl;
                         if (t != null) await t.HideAsync();
@@ -101,7 +101,7 @@ namespace VALLEMEX.Util
         /// Downloads an image into the VALLEMEX folder of the pictures library, returning false on any
         /// error rather than throwing.
         /// </summary>
-        public async static Task<bool> SavaImage(string url)
+        public async static Task<bool> SaveImage(string url)
         {
             try
             {

@@ -18,11 +18,11 @@ namespace VALLEMEX.Util
         /// </summary>
         public static bool IsGif(IRandomAccessStream res)
         {
-            int lenght = 6;
-            byte[] gif = new byte[lenght];
+            int length = 6;
+            byte[] gif = new byte[length];
             var stream = res.AsStream();
             stream.Seek(0, SeekOrigin.Begin);
-            stream.Read(gif, 0, lenght);
+            stream.Read(gif, 0, length);
             stream.Position = 0;
             return IsGif(gif);
 

@@ -61,7 +61,7 @@ namespace VALLEMEX.ViewModels
             get { return region; }
             set { region = value; }
         }
-        public async Task LoadAync()
+        public async Task LoadAsync()
         {
             GlobalIndicator.Instance.IsBusy = true;
             try
