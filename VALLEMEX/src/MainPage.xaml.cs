@@ -50,9 +50,7 @@ namespace VALLEMEX
                 {
                     App.UseCount = 0;
                 }
-                // Pre-increment already stores the new value, so the count advances by exactly one
-                // per launch; the wrap above keeps it from growing without bound.
-                App.UseCount = ++App.UseCount;
+                App.UseCount++;
                 // The prompt comes every third launch until the user has agreed once, after which
                 // MarketIsShow stays set and blocks it.
                 if (App.UseCount % 3 == 0 && !App.MarketIsShow)

@@ -71,7 +71,7 @@ namespace VALLEMEX.Plugin
                 // WriteObject leaves the position at the end, so it is rewound before the bytes
                 // are read back.
                 stream.Position = 0;
-                stream.Read(dataBytes, 0, (int)dataBytes.Length);
+                stream.Read(dataBytes, 0, dataBytes.Length);
                 return Encoding.UTF8.GetString(dataBytes, 0, dataBytes.Length);
             }
         }

@@ -46,7 +46,7 @@ namespace VALLEMEX.Plugin
 
                 // If both saves failed, file is still null here; the outer catch then turns that
                 // into false.
-                return await  Windows.System.Launcher.LaunchFileAsync(file, options); ;
+                return await Windows.System.Launcher.LaunchFileAsync(file, options);
 
             }
             catch(Exception)

@@ -54,8 +54,7 @@ namespace VALLEMEX.Controls
         {
             get
             {
-                Canvas pParent = this.Parent as Canvas;
-                return pParent;
+                return this.Parent as Canvas;
             }
         }
 
@@ -179,7 +178,7 @@ namespace VALLEMEX.Controls
                     sbs.Clear();
                 }
             }
-            catch (Exception e)
+            catch
             {
             }
         }

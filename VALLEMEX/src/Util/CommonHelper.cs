@@ -31,7 +31,7 @@ namespace VALLEMEX.Util
         {
             // Marshalled onto the UI dispatcher so callers on background threads can use it; the
             // returned operation is not awaited, so this returns before the popup appears.
-            var dispatch = Window.Current.Dispatcher.RunAsync(Windows.UI.Core.CoreDispatcherPriority.Normal, async () =>
+            Window.Current.Dispatcher.RunAsync(Windows.UI.Core.CoreDispatcherPriority.Normal, async () =>
             {
                 try
                 {

@@ -36,7 +36,7 @@ namespace VALLEMEX.Util
             bool flag = false;
             if (header.Length >= 6)
             {
-                flag = (((((header[0] == 'G') && (header[1] == 'I')) && ((header[2] == 'F') && (header[3] == '8'))) && ((header[4] == '9') || (header[4] == '7'))) && (header[5] == 'a'));
+                flag = header[0] == 'G' && header[1] == 'I' && header[2] == 'F' && header[3] == '8' && (header[4] == '9' || header[4] == '7') && header[5] == 'a';
             }
             return flag;
         }
