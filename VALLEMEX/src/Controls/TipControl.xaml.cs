@@ -135,7 +135,7 @@ namespace VALLEMEX.Controls
                                     this.ht.CenterY = tbh.ActualHeight / 2;
                                     // Only the tapped hotspot stays visible while its description
                                     // is shown.
-                                    ph.Children.each((f, g) => f.visible(g == tagIndex));
+                                    ph.Children.each((child, index) => child.visible(index == tagIndex));
                                     sbs[tagIndex].Begin();
                                     maskSb.Begin();
                                     ShowText.Begin();
@@ -187,10 +187,10 @@ namespace VALLEMEX.Controls
         /// Closes the description on tap or swipe of the mask, then resumes revealing any hotspots
         /// still hidden.
         /// </summary>
-        private void unload(object o, object b)
+        private void unload(object sender, object e)
         {
             tbh.Text = "";
-            RootParent.Children.Remove(o as UIElement);
+            RootParent.Children.Remove(sender as UIElement);
             showhotspot();
         }
 
